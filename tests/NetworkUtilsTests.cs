@@ -17,7 +17,7 @@ public class SiteFixture : IDisposable
 
     public SiteFixture()
     {
-        listener = StandInSite.Start(ba.bq.aH() + Address + "/");
+        listener = StandInSite.Start(Url("/"));
     }
 
     public string Url(string path)

@@ -6,6 +6,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Web;
 using Newtonsoft.Json.Linq;
 
 namespace Site
@@ -92,15 +93,7 @@ namespace Site
                 form = reader.ReadToEnd();
             }
 
-            String login = "";
-            foreach (String field in form.Split('&'))
-            {
-                String[] pair = field.Split('=', 2);
-                if (pair.Length == 2 && WebUtility.UrlDecode(pair[0]) == ba.bq.aS())
-                {
-                    login = WebUtility.UrlDecode(pair[1]);
-                }
-            }
+            String login = HttpUtility.ParseQueryString(form)[ba.bq.aS()] ?? "";
 
             JToken account = login == "" ? null : site["logins"][login];
             if (account == null)
