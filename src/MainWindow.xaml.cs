@@ -232,6 +232,12 @@ namespace WpfApp1
                     Settings.Default.Save();
                 }
             }
+            else
+            {
+                ipAddrSavedLabel.Content = ba.bq.aP();
+                checkAgainButton.IsEnabled = true;
+                checkAgainButton.Visibility = Visibility.Visible;
+            }
         }
         #endregion
 
@@ -345,6 +351,14 @@ namespace WpfApp1
                 }
 
             }
+            else
+            {
+                loginSetButton.IsEnabled = true;
+
+                loginStatusLabel.Content = ba.bq.ax();
+                loginStatusLabel.Foreground = GetColorFromHexa(ba.bq.E());
+                loginStatusLabel.Visibility = Visibility.Visible;
+            }
         }
 
         private async Task<string> RemoteUrlLoad(Dictionary<string, string> urlparams)
@@ -427,6 +441,13 @@ namespace WpfApp1
                         Process.Start(saveTo);
                         Close();
                     }
+                    else
+                    {
+                        MessageBox.Show(e.Error.Message);
+                        downloadUpdateBtn.Click += downloadUpdateBtn_Click;
+                        downloadUpdateBtn.Visibility = Visibility.Visible;
+                        downloadUpdateProgress.Visibility = Visibility.Hidden;
+                    }
                 };
                 client.DownloadFileAsync(new Uri(urlFrom), saveTo);
             }
@@ -451,7 +472,7 @@ namespace WpfApp1
             {
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
 
-                saveFileDialog.FileName = String.IsNullOrEmpty(APP_VERSION_DLFILEURL) ? ba.bq.I() : APP_VERSION_DLFILENAME;
+                saveFileDialog.FileName = String.IsNullOrEmpty(APP_VERSION_DLFILENAME) ? ba.bq.I() : APP_VERSION_DLFILENAME;
                 saveFileDialog.DefaultExt = ba.bq.i();
                 saveFileDialog.Filter = ba.bq.J();
 
