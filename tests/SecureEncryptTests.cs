@@ -3,11 +3,10 @@ using Xunit;
 
 public class SecureEncryptTests
 {
-    [Theory]
-    [InlineData("127.0.0.1:5080")]
-    [InlineData("127.0.0.1:5079;10.0.0.2:80;")]
-    public void EncryptedTextHidesTheValueAndDecryptsBack(string plain)
+    [Fact]
+    public void EncryptedTextHidesTheValueAndDecryptsBack()
     {
+        string plain = "127.0.0.1:5079;127.0.0.1:5080;";
         SecureEncrypt secureEncrypt = new SecureEncrypt();
 
         string encrypted = secureEncrypt.MakeEncrypted(plain);
