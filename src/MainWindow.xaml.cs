@@ -383,7 +383,7 @@ namespace WpfApp1
             return data;
         }
 
-        public bool GetInitialIP(String checkIpString, String bannedIpsString)
+        public bool IsIpBanned(String checkIpString, String bannedIpsString)
         {
             if (checkIpString != ba.bq.c() && bannedIpsString != ba.bq.c())
             {
