@@ -110,15 +110,15 @@ namespace WpfApp1
 
             Console.WriteLine(ba.bq.af() + ipAddressSaved);
            
-            Dictionary<string, List<string>> dataD = await networkUtils.WebStatusCheckList(IpAddressArray, IpBannedArray);
+            Dictionary<string, List<string>> webStatus = await networkUtils.WebStatusCheckList(IpAddressArray, IpBannedArray);
 
-            if (dataD[ba.bq.aG()].Count > 0)
+            if (webStatus[ba.bq.aG()].Count > 0)
             {
                 try
                 {
-                    dynamic message = JObject.Parse(dataD[ba.bq.ag()][0]);
+                    dynamic message = JObject.Parse(webStatus[ba.bq.ag()][0]);
 
-                    string ipAddressActive = dataD[ba.bq.aG()][0];
+                    string ipAddressActive = webStatus[ba.bq.aG()][0];
                     WpfApp1.MyClasses.MyConfig.SetServerUrl(ba.bq.aH() + ipAddressActive);
 
                     DisplayFinalResults(ipAddressActive, message);
@@ -184,15 +184,15 @@ namespace WpfApp1
             {
                 Console.WriteLine(ba.bq.an() + IpAddressArray.Length.ToString());
 
-                Dictionary<string, List<string>> dataD = await networkUtils.WebStatusCheckList(IpAddressArray, IpBannedArray);
+                Dictionary<string, List<string>> webStatus = await networkUtils.WebStatusCheckList(IpAddressArray, IpBannedArray);
 
-                if (dataD[ba.bq.aG()].Count > 0)
+                if (webStatus[ba.bq.aG()].Count > 0)
                 {
                     try
                     {
-                        dynamic message = JObject.Parse(dataD[ba.bq.ag()][0]);
+                        dynamic message = JObject.Parse(webStatus[ba.bq.ag()][0]);
 
-                        string ipAddressActive = dataD[ba.bq.aG()][0];
+                        string ipAddressActive = webStatus[ba.bq.aG()][0];
                         WpfApp1.MyClasses.MyConfig.SetServerUrl(ba.bq.aH() + ipAddressActive);
 
                         DisplayFinalResults(ipAddressActive, message);
@@ -219,11 +219,11 @@ namespace WpfApp1
                 }
 
                 // Save New Banned IPs
-                if (dataD[ba.bq.ap()].Count > 0)
+                if (webStatus[ba.bq.ap()].Count > 0)
                 {
                     Settings.Default.ipBanned = ba.bq.c();
 
-                    foreach(string banned in dataD[ba.bq.ap()])
+                    foreach(string banned in webStatus[ba.bq.ap()])
                     {
                         Settings.Default.ipBanned += banned + ba.bq.aQ();
                     }
@@ -242,7 +242,7 @@ namespace WpfApp1
         #endregion
 
         #region Additional-Functions
-        private void DisplayFinalResults(string ipAddress, dynamic d)
+        private void DisplayFinalResults(string ipAddress, dynamic message)
         {
             // save ip address
             Settings.Default.ipSaved = secureEncrypt.MakeEncrypted(ipAddress);
@@ -256,12 +256,12 @@ namespace WpfApp1
             openUrlButton.IsEnabled = true;
             checkAgainButton.Visibility = Visibility.Hidden;
 
-            if(d.connection == true)
+            if(message.connection == true)
             {
                 tabIpButton.Visibility = Visibility.Visible;
                 tabPtsButton.Visibility = Visibility.Visible;
 
-                ptsInfoTextBox.Text = d.text;
+                ptsInfoTextBox.Text = message.text;
 
                 if(Settings.Default.userLogin != ba.bq.c())
                 {
@@ -270,15 +270,15 @@ namespace WpfApp1
                 }
             }
         }
-        private void CheckVersion(dynamic d)
+        private void CheckVersion(dynamic message)
         {
-            if ((string)d.version != APP_VERSION)
+            if ((string)message.version != APP_VERSION)
             {
                 downloadUpdateBtn.Visibility = Visibility.Visible;
-                downloadUpdateBtn.Content = ba.bq.g() + (string)d.version;
+                downloadUpdateBtn.Content = ba.bq.g() + (string)message.version;
 
-                APP_VERSION_DLFILEURL = WpfApp1.MyClasses.MyConfig.GetServerUrl() + (string)d.dlfile;
-                APP_VERSION_DLFILENAME = (string)d[ba.bq.h()];
+                APP_VERSION_DLFILEURL = WpfApp1.MyClasses.MyConfig.GetServerUrl() + (string)message.dlfile;
+                APP_VERSION_DLFILENAME = (string)message[ba.bq.h()];
             }
         }
 
@@ -298,9 +298,9 @@ namespace WpfApp1
             {
                 try
                 {
-                    dynamic d = JObject.Parse(data);
+                    dynamic reply = JObject.Parse(data);
 
-                    if (d.status == ba.bq.at())
+                    if (reply.status == ba.bq.at())
                     {
                         loginTextBox.IsEnabled = false;
 
@@ -311,17 +311,17 @@ namespace WpfApp1
                         Settings.Default.userLogin = loginTextBox.Text;
                         Settings.Default.Save();
 
-                        if (d.result > 0)
+                        if (reply.result > 0)
                         {
-                            loginStatusLabel.Content = ba.bq.av() + d.result;
+                            loginStatusLabel.Content = ba.bq.av() + reply.result;
                             loginStatusLabel.Foreground = GetColorFromHexa(ba.bq.e());
                             loginStatusLabel.Visibility = Visibility.Visible;
                         }
                         else
                         {
-                            if(d[ba.bq.aW()] > 0)
+                            if(reply[ba.bq.aW()] > 0)
                             {
-                                loginStatusLabel.Content = ba.bq.aw() + d[ba.bq.aW()];
+                                loginStatusLabel.Content = ba.bq.aw() + reply[ba.bq.aW()];
                                 loginStatusLabel.Foreground = GetColorFromHexa(ba.bq.e());
                                 loginStatusLabel.Visibility = Visibility.Visible;
                             }
@@ -339,7 +339,7 @@ namespace WpfApp1
                     {
                         loginSetButton.IsEnabled = true;
 
-                        loginStatusLabel.Content = ba.bq.ax() + d[ba.bq.aY()];
+                        loginStatusLabel.Content = ba.bq.ax() + reply[ba.bq.aY()];
                         loginStatusLabel.Foreground = GetColorFromHexa(ba.bq.E());
                         loginStatusLabel.Visibility = Visibility.Visible;
                     }
@@ -399,11 +399,11 @@ namespace WpfApp1
 
         public String GetRandomItemStringArray(string[] list)
         {
-            Random rnd = new Random();
-            int rndr = rnd.Next(0, list.Length);
+            Random random = new Random();
+            int index = random.Next(0, list.Length);
 
-            Console.WriteLine(list[rndr]);
-            return list[rndr];
+            Console.WriteLine(list[index]);
+            return list[index];
         }
 
         private SolidColorBrush GetColorFromHexa(String hexaColor)
