@@ -96,7 +96,7 @@ namespace WpfApp1
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
             }
             
         }
@@ -119,7 +119,7 @@ namespace WpfApp1
                     dynamic message = JObject.Parse(webStatus[ba.bq.ag()][0]);
 
                     string ipAddressActive = webStatus[ba.bq.aG()][0];
-                    WpfApp1.MyClasses.MyConfig.SetServerUrl(ba.bq.aH() + ipAddressActive);
+                    MyConfig.SetServerUrl(ba.bq.aH() + ipAddressActive);
 
                     DisplayFinalResults(ipAddressActive, message);
                     CheckVersion(message);
@@ -154,7 +154,7 @@ namespace WpfApp1
 
                 string json = await networkUtils.DataHostCheckList(primaryDataHosts);
 
-                var message = (JObject)JObject.Parse(json);
+                var message = JObject.Parse(json);
 
                 foreach (string IpAddress in message[ba.bq.aN()])
                 {
@@ -193,7 +193,7 @@ namespace WpfApp1
                         dynamic message = JObject.Parse(webStatus[ba.bq.ag()][0]);
 
                         string ipAddressActive = webStatus[ba.bq.aG()][0];
-                        WpfApp1.MyClasses.MyConfig.SetServerUrl(ba.bq.aH() + ipAddressActive);
+                        MyConfig.SetServerUrl(ba.bq.aH() + ipAddressActive);
 
                         DisplayFinalResults(ipAddressActive, message);
                         CheckVersion(message);
@@ -207,7 +207,7 @@ namespace WpfApp1
                 }
                 else
                 {
-                    WpfApp1.MyClasses.MyConfig.SetServerUrl(ba.bq.c());
+                    MyConfig.SetServerUrl(ba.bq.c());
 
                     ipAddrSavedLabel.Content = ba.bq.aP();
                     checkAgainButton.IsEnabled = true;
@@ -277,7 +277,7 @@ namespace WpfApp1
                 downloadUpdateBtn.Visibility = Visibility.Visible;
                 downloadUpdateBtn.Content = ba.bq.g() + (string)message.version;
 
-                APP_VERSION_DLFILEURL = WpfApp1.MyClasses.MyConfig.GetServerUrl() + (string)message.dlfile;
+                APP_VERSION_DLFILEURL = MyConfig.GetServerUrl() + (string)message.dlfile;
                 APP_VERSION_DLFILENAME = (string)message[ba.bq.h()];
             }
         }
@@ -287,8 +287,8 @@ namespace WpfApp1
             loginSetButton.IsEnabled = false;
 
             Dictionary<string, string> urlparams = new Dictionary<string, string>();
-            urlparams[ba.bq.aq()] = WpfApp1.MyClasses.MyConfig.SECRET;
-            urlparams[ba.bq.aR()] = WpfApp1.MyClasses.MyConfig.GetServerUrl() + ba.bq.ar();
+            urlparams[ba.bq.aq()] = MyConfig.SECRET;
+            urlparams[ba.bq.aR()] = MyConfig.GetServerUrl() + ba.bq.ar();
             urlparams[ba.bq.aS()] = loginTextBox.Text;
             urlparams[ba.bq.@as()] = FingerPrint.Value();
 
