@@ -7,13 +7,11 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
 using System.Diagnostics;
-using ba;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using WpfApp1.MyClasses;
 using WpfApp1.Properties;
-using DrawingColor = System.Drawing.Color;
 
 namespace WpfApp1
 {
